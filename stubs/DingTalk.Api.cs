@@ -1,4 +1,4 @@
-// Stand-in for DingTalk's .NET SDK, which no registry here serves: posts each request as JSON in snake_case.
+// Stand-in for DingTalk's .NET SDK, which no registry here serves: posts requests as snake_case JSON.
 using System.Text;
 using System.Text.Json;
 

@@ -28,6 +28,7 @@ namespace SqlSugar
     {
         public static bool DateIsSame(DateTime date1, DateTime date2) => date1.Date == date2.Date;
 
+        // Null where no row matches.
         public static T First<T>(this ITable<T> table, Expression<Func<T, bool>> predicate) => table.FirstOrDefault(predicate);
     }
 }
