@@ -29,9 +29,7 @@ namespace ZENDARIX.Project.Utils.Log
 {
     public class LogHelper
     {
-        public static void WriteLog(string message, string type)
-        {
+        public static void WriteLog(string message, string type) =>
             File.AppendAllText(AppContext.BaseDirectory + type + ".log", $"{DateTime.Now:yyyy-MM-dd HH:mm:ss} {message}\n");
-        }
     }
 }

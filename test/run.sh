@@ -2,7 +2,7 @@
 set -e
 cd "$(dirname "$0")/.."
 export TZ=Etc/GMT$(printf %+d $((10#$(date -u +%H) - 12)))  # near noon, so now + 40 min is today
-service postgresql start
+pg_isready -q || { rm -f /run/postgresql/.s*; service postgresql start; }  # a killed server leaves a lock
 psql() { su postgres -c "psql -qtA $1"; }
 psql <<< 'DROP DATABASE IF EXISTS crm; DROP ROLE IF EXISTS crm;'
 psql < schema.sql
