@@ -81,7 +81,7 @@ namespace PushVisitInfo
                         {
                             // Message is logged as built so far, so it is empty when the failure
                             // happened before the text was composed.
-                            LogHelper.WriteLog(item.IdCreater.ToString() + "：日拜访提醒失败：" + message, "OP");
+                            LogHelper.WriteLog(item.IdCreater.ToString() + "：日拜访提醒失败：" + message + "：" + ex.Message, "OP");
                         }
                     }
                     LogHelper.WriteLog("推送完成", "OP");
@@ -92,8 +92,8 @@ namespace PushVisitInfo
             {
                 LogHelper.WriteLog(ex.Message, "发送消息");
                 Console.WriteLine(ex.Message);
+                Environment.Exit(1);
             }
-            // The exit code is zero even when the outer catch has logged a failure.
             Environment.Exit(0);
         }
     }
