@@ -28,7 +28,7 @@ namespace PushVisitInfo
 
                     //人员数据
                     List<OR_Person> personList = db.Queryable<OR_Person>().ToList();
-                    DateTime dateNow = Convert.ToDateTime(DateTime.Now);
+                    DateTime dateNow = DateTime.Now;
                     TimeSpan pushTime = TimeSpan.Parse("00:30:00");
                     TimeSpan pushTimeZero = TimeSpan.Parse("00:01:00");
                     //所有拜访计划、回访计划
